@@ -1,0 +1,47 @@
+using System.Collections;
+using UnityEngine;
+
+namespace DalriNor
+{
+    /// <summary>
+    /// While playing, logs the horizontal axis every frame.
+    /// </summary>
+    public class MouseLook : MonoBehaviour
+    {
+        public float speed;
+
+        public bool isPlayng { get; private set; }
+
+        void Awake () {
+            
+        }
+
+        /// <summary>
+        /// The guard stops a second Look coroutine from starting while one runs.
+        /// </summary>
+        public void Play() {
+            if (isPlayng) {
+                return;
+            }
+
+            isPlayng = true;
+            StartCoroutine(Look());
+        }
+
+        public void Stop() {
+            if (isPlayng) {
+                isPlayng = false;
+            }
+        }
+
+        /// <summary>
+        /// Ends on the first frame after Stop clears the flag.
+        /// </summary>
+        IEnumerator Look() {
+            while(isPlayng) {
+                Debug.Log(Input.GetAxis("Horizontal"));
+                yield return null;
+            }
+        }
+    }
+}

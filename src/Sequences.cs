@@ -1,0 +1,20 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class Sequences : MonoBehaviour
+{
+    public Transform target;
+
+	void Start () {
+        Sequence mySequence = DOTween.Sequence();
+        mySequence.Append(target.DOMoveY(2, 1));
+        mySequence.Join(target.DORotate(new Vector3(0, 135, 0), 1));
+        mySequence.Append(target.DOScaleY(0.2f, 1));
+        // Inserted at time zero with the sequence's current length, so the X move spans both
+        // appended steps.
+        mySequence.Insert(0, target.DOMoveX(4, mySequence.Duration()).SetRelative());
+
+        // Yoyo makes odd loops play backwards, so four loops end where the sequence started.
+        mySequence.SetLoops(4, LoopType.Yoyo);
+    }
+}
