@@ -53,7 +53,7 @@ public static class Program
 
         // The camera looks straight down: cell i lies at pixel (100 x + 50, 100 y + 50) of 500 by 500.
         var camera = Make("Camera", new Vector3(0, 2.6f, 0), Vector3.one, null, "MainCamera");
-        camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+        camera.transform.eulerAngles = new Vector3(90, 0, 0);
         camera.AddComponent<Camera>().fieldOfView = 90;
         camera.AddComponent<MouseLook>();
         camera.AddComponent<CameraSwitch>();
@@ -116,7 +116,7 @@ public static class Program
                 }
                 break;
             case "aim":
-                Camera.main.transform.rotation = Quaternion.Euler(Number(a[1]), Number(a[2]), 0);
+                Camera.main.transform.eulerAngles = new Vector3(Number(a[1]), Number(a[2]), 0);
                 break;
             case "axis":
                 Engine.horizontal = Number(a[1]);
@@ -145,7 +145,7 @@ public static class Program
         }
         foreach (var panel in Object.FindObjectsOfType<Panel>()) s.Append($"panel {panel.name} at {panel.transform.position}: {panel.text.text}\n");
         foreach (var t in movers.Concat(Object.FindObjectsOfType<Rock>().Select(r => r.transform))) {
-            s.Append($"{t.name} at {t.position}, scale {t.localScale}, facing {t.forward}\n");
+            s.Append($"{t.name} at {t.position}, scale {t.localScale}, turned {t.eulerAngles}\n");
         }
         return s.ToString();
     }

@@ -54,6 +54,16 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) =>
             new Quaternion(System.Numerics.Quaternion.CreateFromYawPitchRoll(Radians(y), Radians(x), Radians(z)));
 
+        /// <summary>The angles that Euler takes, each from 0 to 360.</summary>
+        public Vector3 eulerAngles {
+            get {
+                var x = System.Math.Asin(System.Math.Clamp(2 * (q.W * q.X - q.Y * q.Z), -1, 1));
+                var y = System.Math.Atan2(2 * (q.X * q.Z + q.W * q.Y), 1 - 2 * (q.X * q.X + q.Y * q.Y));
+                var z = System.Math.Atan2(2 * (q.X * q.Y + q.W * q.Z), 1 - 2 * (q.X * q.X + q.Z * q.Z));
+                return new Vector3(Degrees(x), Degrees(y), Degrees(z));
+            }
+        }
+
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => new Quaternion(System.Numerics.Quaternion.Slerp(a.q, b.q, t));
 
         public static Vector3 operator *(Quaternion rotation, Vector3 v) {
@@ -62,6 +72,7 @@ namespace UnityEngine
         }
 
         static float Radians(float degrees) => degrees * (float)System.Math.PI / 180;
+        static float Degrees(double radians) => (float)((radians * 180 / System.Math.PI + 360) % 360);
     }
 
     public static class Mathf
