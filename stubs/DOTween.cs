@@ -150,7 +150,8 @@ namespace DG.Tweening
         public static Tween DORotate(this Transform target, Vector3 endValue, float duration) =>
             new Tween(duration, relative => {
                 var start = target.rotation;
-                return p => target.rotation = Quaternion.Slerp(start, Quaternion.Euler(endValue.x, endValue.y, endValue.z), p);
+                var end = Quaternion.Euler(endValue.x, endValue.y, endValue.z);
+                return p => target.rotation = Quaternion.Slerp(start, end, p);
             });
 
         /// <summary>Shakes along punch, dying out, and ends where it began.</summary>
