@@ -71,6 +71,8 @@ namespace UnityEngine
             Advance(r);
         }
 
+        internal static void StopCoroutine(IEnumerator it) => routines.RemoveAll(r => r.it == it);
+
         static bool Live(MonoBehaviour b) => !b.destroyed && b.gameObject.activeInHierarchy;
 
         static bool Ready(Routine r) {
@@ -214,6 +216,7 @@ namespace UnityEngine
 
         /// <summary>Runs to the first yield at once; yield null, WaitForSeconds, WaitUntil and WWW resume it in later frames.</summary>
         public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(routine);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -268,11 +271,12 @@ namespace UnityEngine
         public WaitUntil(System.Func<bool> predicate) { this.predicate = predicate; }
     }
 
-    /// <summary>Reads a file:// address at once; yielding it waits a frame.</summary>
-    public class WWW
+    /// <summary>Reads a file:// address at once; yielding it waits a frame. It holds nothing to release.</summary>
+    public class WWW : System.IDisposable
     {
         public readonly string text;
         public WWW(string url) { text = File.ReadAllText(new System.Uri(url).LocalPath); }
+        public void Dispose() { }
     }
 
     public class AudioClip : Object { }

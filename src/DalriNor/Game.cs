@@ -174,9 +174,10 @@ namespace DalriNor
         private IEnumerator ReadTextFile(string filePath, Action<string> cb) {
             // Streaming assets on some platforms are URLs and cannot be read with File APIs.
             if (filePath.Contains("://")) {
-                var www = new WWW(filePath);            
-                yield return www;
-                cb(www.text);
+                using (var www = new WWW(filePath)) {
+                    yield return www;
+                    cb(www.text);
+                }
             } else {
                 cb(File.ReadAllText(filePath));
             }

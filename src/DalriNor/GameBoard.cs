@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 
@@ -39,7 +40,7 @@ namespace DalriNor
 
         public void GenerateBoard(int width, int height) {            
             if (_transform.childCount > 0) {
-                foreach (Transform child in _transform) {
+                foreach (var child in _transform.Cast<Transform>().ToArray()) {
                     // DestroyImmediate lets the rebuild happen in the same frame without old
                     // children lingering.
                     DestroyImmediate(child.gameObject);

@@ -12,6 +12,8 @@ namespace DalriNor
 
         public bool isPlayng { get; private set; }
 
+        IEnumerator _look;
+
         void Awake () {
             
         }
@@ -25,17 +27,19 @@ namespace DalriNor
             }
 
             isPlayng = true;
-            StartCoroutine(Look());
+            _look = Look();
+            StartCoroutine(_look);
         }
 
         public void Stop() {
             if (isPlayng) {
                 isPlayng = false;
+                StopCoroutine(_look);
             }
         }
 
         /// <summary>
-        /// Ends on the first frame after Stop clears the flag.
+        /// Runs until Stop ends it.
         /// </summary>
         IEnumerator Look() {
             while(isPlayng) {

@@ -28,6 +28,10 @@ namespace DalriNor
 
         public void Play() {
             isPlaying = true;
+            // A running step or move home would otherwise go on beside the new walk.
+            if (_tween != null && _tween.IsPlaying()) {
+                _tween.Kill();
+            }
             GoToRandomPoint();
         }
 
