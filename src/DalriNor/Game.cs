@@ -259,7 +259,7 @@ namespace DalriNor
 
             var answer = Solution.Solve(gm.state);
 
-            foreach (var cell in Util.Shufle(answer)) {
+            foreach (var cell in Util.Shuffle(answer)) {
                 gb.cells[cell].Blink(true);
             }
 

@@ -10,7 +10,7 @@ namespace DalriNor
     {
         public float speed;
 
-        public bool isPlayng { get; private set; }
+        public bool isPlaying { get; private set; }
 
         IEnumerator _look;
 
@@ -22,18 +22,18 @@ namespace DalriNor
         /// The guard stops a second Look coroutine from starting while one runs.
         /// </summary>
         public void Play() {
-            if (isPlayng) {
+            if (isPlaying) {
                 return;
             }
 
-            isPlayng = true;
+            isPlaying = true;
             _look = Look();
             StartCoroutine(_look);
         }
 
         public void Stop() {
-            if (isPlayng) {
-                isPlayng = false;
+            if (isPlaying) {
+                isPlaying = false;
                 StopCoroutine(_look);
             }
         }
@@ -42,7 +42,7 @@ namespace DalriNor
         /// Runs until Stop ends it.
         /// </summary>
         IEnumerator Look() {
-            while(isPlayng) {
+            while(isPlaying) {
                 Debug.Log(Input.GetAxis("Horizontal"));
                 yield return null;
             }

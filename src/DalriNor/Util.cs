@@ -14,7 +14,7 @@ namespace DalriNor
             return list[Random.Range(0, list.Count)];
         }
 
-        public static T[] Shufle<T>(T[] arr) {
+        public static T[] Shuffle<T>(T[] arr) {
             return arr.OrderBy(x => Random.Range(0f, 1f)).ToArray();
         }
 
