@@ -28,7 +28,7 @@ namespace DalriNor {
 		}
 
 		void CreateParticle() {
-			Transform t = Instantiate(particlePrefab, _transform.position, Quaternion.identity) as Transform;
+			Transform t = Instantiate(particlePrefab, _transform.position, Quaternion.identity);
 			t.SetParent(_transform);
 
 			_particle = t.GetComponent<ParticleSystem>();
@@ -42,7 +42,7 @@ namespace DalriNor {
 			// Truncating the height to an int snaps the start onto a whole-unit row, and x and z
 			// are reset to zero, so every drop starts from the centre column.
 			int height = (int) _transform.position.y;
-			_transform.position = new Vector3(0, (float)height, 0);
+			_transform.position = new Vector3(0, height, 0);
 
 			_sequence = DOTween.Sequence();
 
