@@ -1,5 +1,4 @@
 using System.Collections;
-using DalriNor;
 using UnityEngine.UI;
 using System.IO;
 using System.Collections.Generic;
@@ -101,10 +100,7 @@ namespace DalriNor
         }
 
         public string GetRandomMessage() {
-            var row = Util.RandomElement(messages);
-            var res = row.msg;
-
-            return res;
+            return Util.RandomElement(messages).msg;
         }
 
         /// <summary>

@@ -44,8 +44,7 @@ namespace DalriNor
                 stateString += "\n";
             }
 
-            var board = string.Format("[GameModel]\n" + stateString);
-            return board;
+            return "[GameModel]\n" + stateString;
         }
 
 

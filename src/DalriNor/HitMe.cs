@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DalriNor;
 using UnityEngine;
 
 namespace DalriNor
@@ -28,7 +27,7 @@ namespace DalriNor
 
         void Start() {
             foreach (var panel in panels) {
-                var key = panel.transform.name;
+                var key = panel.name;
                 var value = panel.GetComponent<IShowOnRayCast>();
                 // Panel names become dictionary keys, so two panels sharing a name throw here.
                 _ui.Add(key, value);
